@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds empty Start and Update methods and does nothing.
+/// </summary>
+public class PickUpToWIn : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
