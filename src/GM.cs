@@ -366,9 +366,9 @@ public class GM : MonoBehaviour
         if(isMM) // MM
             return;
 
-        // Raised every frame while a node is held; it throws if nothing is subscribed.
+        // Raised every frame while a node is held.
         if (NodeEditor.mainNodeEditor.selectedNodeObject != null) 
-            onNodeHold();
+            onNodeHold?.Invoke();
 
         // set all layes in thir pos to effect by the mouse pan
         level.transform.position = (Vector2)BG.position;

@@ -12,7 +12,7 @@ public class GlobalRotatorNode : FlipperNode
     {
         brain.isBussy = true;
 
-        foreach (var item in all)
+        foreach (var item in RotatorNode.all)
         {
             item.rotator.transform.Rotate(new Vector3(0, 0, flipper.flipX ? -90 : 90));
             // Lets each node refresh state that depends on its facing, such as the checks of

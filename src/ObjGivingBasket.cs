@@ -9,9 +9,13 @@ public class ObjGivingBasket : MonoBehaviour
     [SerializeField]
     GameObject obj;
 
+    void Start()
+    {
+        StartCoroutine(CheckIfDesroied());
+    }
+
     /// <summary>
-    /// Respawns the prefab a frame after the held object is gone. It only runs if something starts
-    /// this coroutine.
+    /// Respawns the prefab a frame after the held object is gone.
     /// </summary>
     IEnumerator CheckIfDesroied()
     {

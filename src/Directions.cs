@@ -1,0 +1,7 @@
+public enum Directions
+{
+    Right,
+    Left,
+    Up,
+    Down
+}
