@@ -133,10 +133,11 @@ public static class Scenes
         Button("Link", null, new Vector3(-3, -2), Call(mm, nameof(MM.OpenLinkInBrowser), "https://example.com/"));
 
         var panel = Obj("Settings", null, new Vector3(4, 0));
-        var settings = panel.AddComponent<Settings>().With("resText", Text("Resolution", panel.transform, new Vector3(0, 2.5f)));
+        var settings = panel.AddComponent<Settings>().With("resText", Text("Resolution", panel.transform, new Vector3(0, 2.5f), "1080/1920"));
         var res = Slider("ResolutionSlider", panel.transform, new Vector3(0, 2), 0, 5, 4, "res", Call(settings, nameof(Settings.OnResSliderChanged)));
         res.wholeNumbers = true;
-        Slider("VolumeSlider", panel.transform, new Vector3(0, 1), 0, 1, 1, "volume", Call(settings, nameof(Settings.SetVolume)));
+        var volume = Slider("VolumeSlider", panel.transform, new Vector3(0, 1), 0, 1, 1, "volume", Call(settings, nameof(Settings.SetVolume)));
+        Wire(volume.onValueChanged, Call(volume.gameObject.AddComponent<SnapSliderTo1>(), nameof(SnapSliderTo1.act)));
         Slider("MusicSlider", panel.transform, new Vector3(0, 0), 0, 1, 1, "music", Call(settings, nameof(Settings.SetMusicVolume)));
         var full = Obj("FullScreen", panel.transform, new Vector3(0, -1));
         var toggle = full.AddComponent<Toggle>().With("m_IsOn", true);
@@ -170,7 +171,7 @@ public static class Scenes
             done.Sprite("ChallengeDone");
             done.SetActive(false);
             return go.AddComponent<LevelButt>().With("levelId", id).With("mapPlayer", mapPlayer).With("fader", fader).With("text", name)
-                .With("cam", cam).With("StickFX", Prefabs.StickFX).With("challengeDoneInd", done).With("sr", go.Sprite("Marker"))
+                .With("cam", cam).With("StickFX", Prefabs.StickFX).With("challengeDoneInd", done).With("sr", go.Sprite("MarkerUnlocked"))
                 .With("disactive", Art("MarkerLocked")).With("finished", Art("MarkerFinished")).With("unlocked", Art("MarkerUnlocked"));
         }
         Marker(Meadow, -4);
