@@ -45,7 +45,7 @@ public class EditModeObj : MonoBehaviour
             {
                 if (instantiated == false)
                 {
-                    Instantiate(gameObject, NodeEditor.RoundVec2(Cursor.cursor.transform.position - Vector3.one / 2) + Vector2.one/2, Quaternion.identity);
+                    Instantiate(gameObject, NodeEditor.RoundVec2(Cursor.cursor.transform.position - Vector3.one / 2) + Vector2.one/2, Quaternion.identity).transform.SetParent(transform.parent);
                 }
                 instantiated = true;
             }
