@@ -60,6 +60,11 @@ public class NodeEditor : MonoBehaviour
             if (!(nodes[i] is LoopEndNode))
             {
                 nodes[i].connectedTo = null;
+                if (nodes[i] is I3WayNode)
+                {
+                    ((I3WayNode)nodes[i]).connToTrue = null;
+                    ((I3WayNode)nodes[i]).connToFalse = null;
+                }
             }
             else continue;
             for (int ii = 0; ii < nodes.Count; ii++)
