@@ -12,7 +12,7 @@ public class Prefabs
 {
     public GameObject Move, Attack, Loop, If, Pickup, GlobalRotator, LoopEnd, Start, FlipFlop;
     public GameObject Junk, NodeConnFX, NoNoFX, VanishFX, WinFX, Fader, TrueFX, FalseFX, StickFX;
-    public GameObject Wall, Goal, Enemy, Item, Basket;
+    public GameObject Wall, Goal, Enemy, Item, Basket, Door, Cube;
 
     /// <summary>In DataManager's order: Move, Attack, Loop, If, Pickup, GlobalRotator, LoopEnd.</summary>
     public GameObject[] DataManagerOrder => new[] { Move, Attack, Loop, If, Pickup, GlobalRotator, LoopEnd };
@@ -129,6 +129,24 @@ public class Prefabs
             var box = go.AddComponent<ObjectBox>().With("objID", "Sock");
             box.reqObjsInBox = 1;
             box.With("textMesh", Obj("Count", go.transform, Vector3.up * 0.6f).AddComponent<TextMeshPro>());
+        });
+        Door = Host.MakePrefab("Door", go =>
+        {
+            go.layer = IfAbleLayer;
+            go.tag = "Wall";
+            var box = go.Box(1, 1);
+            go.AddComponent<IfAble>().id = "Door";
+            go.AddComponent<Door>().With("animator", go.AddComponent<Animator>()).With("buttonCollider", box).With("doorCollider", box)
+                .With("doorRend", go.Sprite("Door")).With("openDoor", Art("DoorOpen")).With("closedDoor", Art("Door"));
+        });
+        Cube = Host.MakePrefab("Cube", go =>
+        {
+            go.layer = IfAbleLayer;
+            go.tag = "Pickable";
+            go.Sprite("Cube");
+            go.Box(0.8f, 0.8f);
+            go.AddComponent<IfAble>().id = "Cube";
+            go.AddComponent<Cube>();
         });
     }
 

@@ -293,6 +293,9 @@ public static class Scenes
         p.Step = Button("StepButton", controls, new Vector3(0, 1.5f), Call(gm, nameof(GM.DoOneStep)));
         p.Trash = Button("TrashButton", controls, new Vector3(0, -1.5f), Call(editor, nameof(NodeEditor.TrashAllNodes)));
         p.Hide = Button("HideButton", controls, new Vector3(0, -2.5f), Call(editor, nameof(NodeEditor.HideButt)));
+        Button("ReplayButton", controls, new Vector3(0, -3.5f), Call(gm, nameof(GM.ReplayLevel)));
+        Button("NextButton", controls, new Vector3(0, -4.5f), Call(gm, nameof(GM.NextLevel)));
+        Button("MapButton", controls, new Vector3(0, -5.5f), Call(gm, nameof(GM.FadeToLevelVoid), "1"));
         plate.With("closedHeight", 1f).With("openHeight", 2f).With("buttonMask", Obj("Mask", plateGo.transform, Vector3.zero).transform)
             .With("timeSpeedSliderInOut", speedInOut).With("stepB", p.Step).With("pouseB", p.Pause);
         gm.pouseButt = p.Pause;

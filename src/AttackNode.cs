@@ -50,9 +50,6 @@ public class AttackNode : RotatorNode
             if (hit.collider.GetComponent<Door>() != null)
             {
                 hit.collider.GetComponent<Door>()?.OpenDoor();
-                // A door hit exits here, skipping the second wait, so isBussy stays set on this
-                // path.
-                yield break;
             }
             
             var winOnKill = hit.collider.GetComponent<WinOnKill>();

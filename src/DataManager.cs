@@ -120,7 +120,7 @@ public class DataManager : MonoBehaviour
                 loopNode.wasAlive = true; // prevent the node form deleting itself when its copy has deleted.
 
                 // Waits a frame so the loop's len end exists before it is moved.
-                yield return new WaitForEndOfFrame();
+                yield return null;
 
                 // repeat for the end of the loop.
                 vals = sectionsToLoad[2].Split(',');

@@ -220,6 +220,7 @@ public class GM : MonoBehaviour
         WinOnKill.enemiesKilled = 0;
         // 999 is a high starting value, so any real cube is smaller.
         Cube.smallest = 999;
+        Cube.largest = 0;
 
         Cube.cubes.Clear();
 

@@ -223,12 +223,12 @@ public class IfNode : RotatorNode, I3WayNode
     
     /// <summary>
     /// Removes everything from the first open bracket to the last close bracket, then collapses
-    /// whitespace runs to one space.
+    /// whitespace runs to one space and trims the ends.
     /// </summary>
     public static string RemoveBetweenBrackets(string text)
     {
         text = System.Text.RegularExpressions.Regex.Replace(text, @"\(.*\)", "");
         text = System.Text.RegularExpressions.Regex.Replace(text, @"\s+", " ");
-        return text;
+        return text.Trim();
     }
 }
