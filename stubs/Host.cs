@@ -53,7 +53,6 @@ namespace UnityEngine
             return condition();
         }
 
-        public static void SetMouseScreen(Vector2 position) => Input.mousePosition = position;
         public static void SetMouseWorld(Vector2 position) => Input.mousePosition = (Vector2)Camera.main.WorldToScreenPoint(position);
         public static void Press(int button)
         {

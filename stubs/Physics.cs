@@ -39,7 +39,6 @@ namespace UnityEngine
     {
         public Collider2D collider;
         public float distance;
-        public Vector2 point;
         public Transform transform => collider == null ? null : collider.transform;
     }
 
@@ -84,7 +83,7 @@ namespace UnityEngine
                 c.Box(out var center, out var half);
                 float? t = point ? Inside(origin - center, half) : Enter(origin - center, dir, half, distance);
                 if (t == null) continue;
-                hits.Add((new RaycastHit2D { collider = c, distance = t.Value, point = origin + dir * t.Value }, c.transform.position.z, c.id));
+                hits.Add((new RaycastHit2D { collider = c, distance = t.Value }, c.transform.position.z, c.id));
             }
             return hits.OrderBy(h => h.hit.distance).ThenBy(h => h.z).ThenByDescending(h => h.id).Select(h => h.hit).ToArray();
         }

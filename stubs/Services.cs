@@ -159,20 +159,14 @@ namespace UnityEngine
         public float volume = 1;
         public float pitch = 1;
         public bool playOnAwake = true;
-        public bool isPlaying { get; private set; }
 
         void OnEnable()
         {
             if (playOnAwake && clip != null) Play();
         }
 
-        public void Play()
-        {
-            isPlaying = true;
-            played.Add(clip == null ? "" : clip.name);
-        }
-
-        public void Stop() => isPlaying = false;
+        public void Play() => played.Add(clip == null ? "" : clip.name);
+        public void Stop() { }
     }
 }
 
