@@ -92,14 +92,7 @@ public class Prefabs
             node.With("endLoopPre", LoopEnd).With("squreGlow", glow).With("def", Art("LoopNode")).With("sr", node.gra.GetComponent<SpriteRenderer>());
         }, indicator: false);
 
-        Wall = Host.MakePrefab("Wall", go =>
-        {
-            go.layer = IfAbleLayer;
-            go.tag = "Wall";
-            go.Sprite("Wall");
-            go.Box(1, 1);
-            go.AddComponent<IfAble>().id = "Wall";
-        });
+        Wall = Thing("Wall", "Wall", 1);
         Goal = Host.MakePrefab("Goal", go =>
         {
             go.Sprite("Goal");
@@ -113,14 +106,7 @@ public class Prefabs
             go.Box(0.8f, 0.8f);
             go.AddComponent<WinOnKill>();
         });
-        Item = Host.MakePrefab("Sock", go =>
-        {
-            go.layer = IfAbleLayer;
-            go.tag = "Pickable";
-            go.Sprite("Sock");
-            go.Box(0.8f, 0.8f);
-            go.AddComponent<IfAble>().id = "Sock";
-        });
+        Item = Thing("Sock", "Pickable", 0.8f);
         Basket = Host.MakePrefab("Basket", go =>
         {
             go.Sprite("Basket");
@@ -139,16 +125,19 @@ public class Prefabs
             go.AddComponent<Door>().With("animator", go.AddComponent<Animator>()).With("buttonCollider", box).With("doorCollider", box)
                 .With("doorRend", go.Sprite("Door")).With("openDoor", Art("DoorOpen")).With("closedDoor", Art("Door"));
         });
-        Cube = Host.MakePrefab("Cube", go =>
-        {
-            go.layer = IfAbleLayer;
-            go.tag = "Pickable";
-            go.Sprite("Cube");
-            go.Box(0.8f, 0.8f);
-            go.AddComponent<IfAble>().id = "Cube";
-            go.AddComponent<Cube>();
-        });
+        Cube = Thing("Cube", "Pickable", 0.8f);
+        Cube.AddComponent<Cube>();
     }
+
+    /// <summary>A level thing that If nodes can test: on the IfAble layer, its id its name.</summary>
+    static GameObject Thing(string name, string tag, float size) => Host.MakePrefab(name, go =>
+    {
+        go.layer = IfAbleLayer;
+        go.tag = tag;
+        go.Sprite(name);
+        go.Box(size, size);
+        go.AddComponent<IfAble>().id = name;
+    });
 
     /// <summary>A node prefab: collider, pop, graphic (child 0), node back and the indicator of its down link (a three-way
     /// node's false link) under the graphic.</summary>
