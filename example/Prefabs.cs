@@ -14,8 +14,8 @@ public class Prefabs
     public GameObject Junk, NodeConnFX, NoNoFX, VanishFX, WinFX, Fader, TrueFX, FalseFX, StickFX;
     public GameObject Wall, Goal, Enemy, Item, Basket, Door, Cube;
 
-    /// <summary>In DataManager's order: Move, Attack, Loop, If, Pickup, GlobalRotator, LoopEnd.</summary>
-    public GameObject[] DataManagerOrder => new[] { Move, Attack, Loop, If, Pickup, GlobalRotator, LoopEnd };
+    /// <summary>In DataManager's order: Move, Attack, Loop, If, Pickup, GlobalRotator, LoopEnd, FlipFlop.</summary>
+    public GameObject[] DataManagerOrder => new[] { Move, Attack, Loop, If, Pickup, GlobalRotator, LoopEnd, FlipFlop };
 
     public Prefabs()
     {

@@ -13,7 +13,8 @@ public class Brain : MonoBehaviour
     public bool isBussy;
     public bool isMoveLerpRunning;
     /// <summary>
-    /// Set by GM.Lose: a move stops where it is. Cleared when the player is sent back to its start.
+    /// Set by GM.Lose: a move stops where it is and no more turns are taken. Cleared when the player
+    /// is sent back to its start.
     /// </summary>
     public bool stopMoving;
 
@@ -22,7 +23,7 @@ public class Brain : MonoBehaviour
 
     public void Turn()
     {
-        if (isFinished || nextNode == null)
+        if (isFinished || stopMoving || nextNode == null)
             return;
 
         nextNode.brain = this;

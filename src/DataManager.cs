@@ -20,8 +20,8 @@ public class DataManager : MonoBehaviour
     public static DataManager dataManager;
 
     /// <summary>
-    /// Order matters: StringToNode maps Move, Attack, Loop, If, Pickup, GlobalRotator and LoopEnd
-    /// to indexes 0 to 6.
+    /// Order matters: StringToNode maps Move, Attack, Loop, If, Pickup, GlobalRotator, LoopEnd and
+    /// FlipFlop to indexes 0 to 7.
     /// </summary>
     public GameObject[] nodesPrefabs;
     private void Awake()
@@ -265,6 +265,7 @@ public class DataManager : MonoBehaviour
 
         if (node is PickupNode) return "PickupNode";
         if (node is GlobalRotatorNode) return "GlobalRotatorNode";
+        if (node is FlipFlopNode) return "FlipFlopNode";
 
         if (node is StartNode) return "StartNode";
         // An empty string marks a node that SaveNodeEditor leaves out.
@@ -337,6 +338,8 @@ public class DataManager : MonoBehaviour
 
             case "LoopEndNode":
                 return dataManager.nodesPrefabs[6];
+            case "FlipFlopNode":
+                return dataManager.nodesPrefabs[7];
 
             default:
                 return null;

@@ -227,6 +227,7 @@ public class GM : MonoBehaviour
         challengeCounter = 0;
         challengeCounterText.text = "0";
         challengeBoard.sprite = challengePassedSprite;
+        challengePassed = true;
         Counter.UpdateAll();
 
         timeSlider.value = 1f;

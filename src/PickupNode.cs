@@ -9,8 +9,8 @@ public class PickupNode : RotatorNode
     [SerializeField] SmartPop objPopper;
     public override void Run()
     {
-
-
+        // The step is counted first, so a win by this pickup or drop is judged with it.
+        base.Run();
 
         Debug.DrawRay(brain.transform.position, rotator.transform.right * 0.9f, Color.magenta, 5);
 
@@ -99,7 +99,6 @@ public class PickupNode : RotatorNode
             // the object stays held.
             if (hit.collider && hit.collider.tag == "Wall")
             {
-                base.Run();
                 return;
             }
 
@@ -113,7 +112,6 @@ public class PickupNode : RotatorNode
                     // stay on top.
                     if (hit.collider.GetComponent<Cube>().topCube.size < brain.pickedup.GetComponent<Cube>().size)
                     {
-                        base.Run();
                         return;
                     }
                 }
@@ -152,7 +150,7 @@ public class PickupNode : RotatorNode
 
 
 
-        base.Run();
+
 
 
 

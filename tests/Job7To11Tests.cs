@@ -123,6 +123,27 @@ public class Job7To11Tests : Play
         Assert.Equal(1, Losses);
     }
 
+    [Fact]
+    public void ALoss_EndsTheTurns_SoALaterFillingDropDoesNotWin()
+    {
+        Level(l =>
+        {
+            Add(l, P.Basket, -5.5f, -0.5f).GetComponent<ObjectBox>().With("loseOnWrongItem", true);
+            Add(l, P.Item, -6.5f, 0.5f).GetComponent<IfAble>().id = "Rock";
+            Add(l, P.Item, -7.5f, -0.5f);
+        });
+        Put<PickupNode>(P.Pickup, 5, 3, 90);
+        Put<PickupNode>(P.Pickup, 5, 2);       // the rock into the basket: a loss
+        Put<PickupNode>(P.Pickup, 5, 1, 180);
+        Put<PickupNode>(P.Pickup, 5, 0);       // the sock would fill it
+        Host.RunSeconds(1);
+        Host.Click(At("PlayButton"));
+        Assert.True(Host.RunUntil(() => Losses == 1, 10));
+        Host.RunSeconds(4);
+        Assert.False(GM.gM.won);
+        Assert.Null(Player.pickedup);
+    }
+
     [Theory]
     [InlineData(1, true)]   // three steps: the limit itself passes
     [InlineData(2, false)]  // four steps
@@ -136,6 +157,44 @@ public class Job7To11Tests : Play
         Assert.True(Host.RunUntil(() => GM.gM.won, 15));
         Assert.Equal(passed ? "ChallengePassed" : "ChallengeFailed", Scenes.Current.ChallengeBoard.sprite.name);
         Assert.Equal(passed, LevelManager.IsChallengeDone(Scenes.Meadow));
+    }
+
+    [Fact]
+    public void TheStepChallenge_ARetryWithinTheLimitIsMarked()
+    {
+        Level(l => Add(l, P.Goal, -3.5f, -0.5f));
+        Put<MoveNode>(P.Move, 5, 3, 180);
+        for (int y = 2; y >= 0; y--) Put<MoveNode>(P.Move, 5, y);
+        Host.RunSeconds(1);
+        Host.Click(At("PlayButton"));     // left, then three rights: four steps, short of the goal
+        Assert.True(Host.RunUntil(() => Player.isFinished, 12));
+        Assert.Equal("ChallengeFailed", Scenes.Current.ChallengeBoard.sprite.name);
+        Host.SetMouseWorld(new Vector2(5, 3));
+        for (int i = 0; i < 2; i++)       // the first turn stops the run; the first move now faces right
+        {
+            Host.Press(1);
+            Host.RunFrame();
+            Host.Release(1);
+            Host.RunSeconds(0.5f);
+        }
+        Host.Click(At("PlayButton"));
+        Assert.True(Host.RunUntil(() => GM.gM.won, 12));
+        Assert.True(LevelManager.IsChallengeDone(Scenes.Den));
+    }
+
+    [Fact]
+    public void TheStepChallenge_CountsTheStepOfAWinningPickup()
+    {
+        Level(l => Add(l, P.Item, -4.5f, -0.5f).name = "Win");
+        Put<AttackNode>(P.Attack, 5, 3, 90);
+        Put<AttackNode>(P.Attack, 5, 2, 270);
+        Put<MoveNode>(P.Move, 5, 1);
+        Put<PickupNode>(P.Pickup, 5, 0);  // the fourth step, past the limit of three
+        Host.RunSeconds(1);
+        Host.Click(At("PlayButton"));
+        Assert.True(Host.RunUntil(() => GM.gM.won, 12));
+        Assert.Equal("ChallengeFailed", Scenes.Current.ChallengeBoard.sprite.name);
+        Assert.False(LevelManager.IsChallengeDone(Scenes.Den));
     }
 
     [Fact]
@@ -332,6 +391,7 @@ public class Job7To11Tests : Play
         Put<PickupNode>(P.Pickup, 5, 1, 270);
         var ifNode = Put<IfNode>(P.If, 5, 0, 90);
         Put<GlobalRotatorNode>(P.GlobalRotator, 5, -1).flipper.flipX = true;
+        Put<FlipFlopNode>(P.FlipFlop, 6, 1);
         var loop = Put<LoopNode>(P.Loop, 4, -2);
         loop.wasAlive = true;
         var start = Player.StartNode.transform;
