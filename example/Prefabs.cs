@@ -1,6 +1,7 @@
 using System;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Parts;
 
@@ -63,7 +64,18 @@ public class Prefabs
             node.With("vFX", TrueFX).With("xFX", FalseFX);
             var ui = Obj("UI", go.transform, Vector3.back * 0.2f);
             node.With("UI", ui);
-            var caption = Obj("Caption", ui.transform, new Vector3(0, 0.7f)).AddComponent<Image>();
+            var captionGo = Obj("Caption", ui.transform, new Vector3(0, 0.7f));
+            var caption = captionGo.AddComponent<Image>();
+            captionGo.Box(0.3f, 0.3f);
+            var boop = captionGo.AddComponent<IfImageBoop>();
+            boop.backCircle = Obj("BackCircle", ui.transform, new Vector3(0, 0.7f, 0.01f)).Sprite("BackCircle").transform;
+            var trigger = captionGo.AddComponent<EventTrigger>();
+            foreach (var (type, method) in new[] { (EventTriggerType.PointerEnter, nameof(IfImageBoop.OnEnter)), (EventTriggerType.PointerExit, nameof(IfImageBoop.OnExit)) })
+            {
+                var entry = new EventTrigger.Entry { eventID = type };
+                Wire(entry.callback, Call(boop, method));
+                trigger.triggers.Add(entry);
+            }
             var selector = Obj("Selector", ui.transform, Vector3.zero);
             var dropdown = selector.AddComponent<Dropdown>();
             dropdown.captionImage = caption;

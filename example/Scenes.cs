@@ -187,6 +187,10 @@ public static class Scenes
         var box = boxGo.AddComponent<MapBox>().With("openOnLevelId", Meadow).With("nextButt", den).With("objectToActivate", prize)
             .With("lockedSprite", Art("BoxLocked")).With("unlockedSprite", Art("BoxUnlocked")).With("openSprite", Art("BoxOpen"));
         den.With("openOnlyAfterMe", box);
+
+        // Rides with the camera, so the way back to the menu stays on screen.
+        var mm = Obj("MM", null, Vector3.zero).AddComponent<MM>();
+        Button("Menu", cam.transform, new Vector3(-9, 5, 10), Call(mm, nameof(MM.GoToMM)));
     }
 
     static void BuildCredits()
@@ -283,7 +287,7 @@ public static class Scenes
         var controls = Obj("Controls", null, new Vector3(9.5f, 0, -1)).transform;
         var plateGo = Obj("ButtonPlate", controls, Vector3.zero);
         var plateSr = plateGo.Sprite("ButtonPlate");
-        plateSr.size = new Vector2(1, 2);
+        plateSr.size = new Vector2(1, 1);   // closed until Play opens it
         var speed = p.Speed = Slider("SpeedSlider", controls, new Vector3(0, 0), 0.5f, 2, 1, null);
         var speedInOut = speed.gameObject.AddComponent<TimeSpeedSliderInOut>().With("closedX", 0f).With("openX", -1f);
         gm.With("timeSlider", speed);
@@ -297,7 +301,8 @@ public static class Scenes
         Button("ReplayButton", controls, new Vector3(0, -3.5f), Call(gm, nameof(GM.ReplayLevel)));
         Button("NextButton", controls, new Vector3(0, -4.5f), Call(gm, nameof(GM.NextLevel)));
         Button("MapButton", controls, new Vector3(0, -5.5f), Call(gm, nameof(GM.FadeToLevelVoid), "1"));
-        plate.With("closedHeight", 1f).With("openHeight", 2f).With("buttonMask", Obj("Mask", plateGo.transform, Vector3.zero).transform)
+        p.Step.interactable = p.Pause.interactable = false;
+        plate.With("closedHeight", 1f).With("openHeight", 2f).With("buttonMask", Obj("Mask", plateGo.transform, new Vector3(0, 5)).transform)
             .With("timeSpeedSliderInOut", speedInOut).With("stepB", p.Step).With("pouseB", p.Pause);
         gm.pouseButt = p.Pause;
         gm.With("stopButt", p.Stop);

@@ -36,6 +36,8 @@ public class DialogSys : MonoBehaviour
             // nothing happens.
             DiactivateStage(activeStage - 1);
             profileUI.sprite = stages[activeStage].profile;
+            // Stops a line still being typed, so two writers don't mix into the text.
+            textUI.StopAllCoroutines();
             Helpers.SmoothWrite(textUI, stages[activeStage].text);
             if (stages[activeStage].toActivate != null)
             {

@@ -58,6 +58,8 @@ public class EditModeObj : MonoBehaviour
             if (Input.GetMouseButton(2))
             {
                 Destroy(gameObject);
+                // This coroutine ends with the object, so the level snapshot is rebuilt once it is gone.
+                Helpers.RunDelay(GM.gM.CreateNewLevelCopy, 0);
             }
             // The cursor is shifted by half a cell, rounded, then shifted back, so objects rest at
             // cell centres (x.5).

@@ -32,6 +32,7 @@ public class RandGoodBoy : MonoBehaviour
             for (int i = 0; i < n_ofGoods; i++)
             {
                 RandGoodBoy rgb = randGoods[UnityEngine.Random.Range(0, randGoods.Count)];
+                randGoods.Remove(rgb);
                 // Only enemies that don't lose on kill count toward n_ofEnemies.
                 if (!rgb.GetComponent<WinOnKill>().loseOnKill)
                 {

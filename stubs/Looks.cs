@@ -81,15 +81,25 @@ namespace UnityEngine
     {
         public float length;
         public int fullPathHash;
+        public float normalizedTime;
     }
 
     public class Animator : Behaviour
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        /// <summary>Host side: the length in seconds of the current state's clip, as the scene sets it.</summary>
+        public float stateLength = 1;
+        int stateHash;
+        float stateTime;
         public float speed { get; set; } = 1;
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { length = 1 };
-        public void Play(int stateNameHash, int layer, float normalizedTime) { }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            new AnimatorStateInfo { length = stateLength, fullPathHash = stateHash, normalizedTime = stateTime };
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            stateHash = stateNameHash;
+            stateTime = normalizedTime;
+        }
     }
 }

@@ -83,8 +83,34 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
+    using UnityEngine.Events;
+
     /// <summary>The namespace the game's files name; nothing here is called.</summary>
     public class EventSystem : MonoBehaviour { }
+
+    public enum EventTriggerType { PointerEnter, PointerExit }
+
+    /// <summary>Raises its entries when the mouse enters and leaves the object's collider (through the mouse messages).</summary>
+    public class EventTrigger : MonoBehaviour
+    {
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID;
+            public UnityEvent callback = new UnityEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        void OnMouseEnter() => Raise(EventTriggerType.PointerEnter);
+        void OnMouseExit() => Raise(EventTriggerType.PointerExit);
+
+        void Raise(EventTriggerType type)
+        {
+            foreach (var entry in triggers)
+                if (entry.eventID == type) entry.callback.Invoke();
+        }
+    }
 }
 
 namespace UnityEngine.UI

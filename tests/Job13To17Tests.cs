@@ -23,7 +23,7 @@ public class Job13To17Tests : Play
                 }
 
                 var dialog = Obj("Dialog", null, new Vector3(-5, -4.5f, -1));
-                var stages = new[] { ("Cat", "Hello!"), ("Dog", "Drag me.") }.Select(s =>
+                var stages = new[] { ("Cat", "Hello!"), ("Dog", "Drag me."), ("Owl", "Press Play.") }.Select(s =>
                 {
                     var show = Obj("Show" + s.Item1, dialog.transform, Vector3.zero);
                     show.AddComponent<TextMeshProUGUI>().text = s.Item1;
@@ -61,13 +61,15 @@ public class Job13To17Tests : Play
         Assert.Equal("Cat", Named("Portrait").GetComponent<Image>().sprite.name);
 
         Host.Click(At("Next"));
+        Host.RunSeconds(0.25f);
         Assert.NotEqual("Drag me.", text.text);
-        Host.RunSeconds(1);
-        Assert.Equal("Drag me.", text.text);
         Assert.Equal("Dog", Named("Portrait").GetComponent<Image>().sprite.name);
         Assert.False(cat.activeSelf);
         Assert.Equal("Dog", Named("ShowDog").GetComponent<TextMeshProUGUI>().text);
 
+        Host.Click(At("Next"));           // while "Drag me." is still being typed
+        Host.RunSeconds(1);
+        Assert.Equal("Press Play.", text.text);
         Host.Click(At("Next"));
         Assert.False(text.gameObject.activeInHierarchy);
         NoErrors();
@@ -91,11 +93,25 @@ public class Job13To17Tests : Play
         Host.Press(1);
         Host.RunFrame();
         Host.Release(1);
+        Host.SetMouseWorld(new Vector2(-1.3f, 2.2f));
+        Host.RunSeconds(0.3f);
+        Host.Press(1);                    // a second stamp, deleted below
+        Host.RunFrame();
+        Host.Release(1);
         Host.SetMouseWorld(new Vector2(-3.3f, 2.2f));
         Host.RunSeconds(0.3f);
         Host.Release(0);
         Host.RunFrame();
         Host.Drag(At("Player"), new Vector2(-4.5f, -2.5f));
+        Host.SetMouseWorld(new Vector2(-1.5f, 2.5f));
+        Host.RunFrame();
+        Host.Press(0);
+        Host.RunFrame();
+        Host.Press(2);                    // a middle click deletes the held stamp
+        Host.RunSeconds(0.1f);
+        Host.Release(2);
+        Host.Release(0);
+        Host.RunFrame();
         Host.Click(At("StopButton"));
         Host.RunSeconds(1.5f);
 
@@ -169,6 +185,61 @@ public class Job13To17Tests : Play
 
         Assert.Equal(3, Named("Low").GetComponent<SpriteRenderer>().sortingOrder);
         Assert.Equal(-9, Named("High").GetComponent<SpriteRenderer>().sortingOrder);
+        NoErrors();
+    }
+
+    [Fact]
+    public void Job17_TheIfImageGrowsWhileHovered_AndAnimationsStartApart()
+    {
+        Random.InitState(7);
+        var ifNode = Object.Instantiate(Scenes.Prefabs.If, new Vector3(5, 2, -0.1f), Quaternion.identity);
+        ifNode.transform.SetParent(NodeEditor.mainNodeEditor.transform);
+        var animators = Enumerable.Range(0, 6).Select(i =>
+        {
+            var go = Obj("Flower" + i, GM.gM.level.transform, new Vector3(-8.5f + i, -3.5f));
+            var animator = go.AddComponent<Animator>();
+            animator.stateLength = 2;
+            go.AddComponent<AnimationRandFrame>();
+            return animator;
+        }).ToList();
+        Host.RunFrame();
+        Host.SetMouseWorld(At("Caption"));
+        Host.RunFrame();
+        Assert.Equal(1.4f, Named("Caption").transform.localScale.x, 3);
+        Assert.Equal(1.4f, Named("BackCircle").transform.localScale.x, 3);
+        Host.SetMouseWorld(new Vector2(-2, -3));
+        Host.RunFrame();
+        Assert.Equal(1, Named("Caption").transform.localScale.x, 3);
+        Assert.Equal(1, Named("BackCircle").transform.localScale.x, 3);
+
+        var starts = animators.Select(a => a.GetCurrentAnimatorStateInfo(0).normalizedTime).ToList();
+        Assert.All(starts, t => Assert.InRange(t, 0, 2));
+        Assert.Contains(starts, t => t > 1);
+        Assert.True(starts.Distinct().Count() > 1);
+        Assert.All(animators, a => Assert.InRange(a.speed, 0.9f, 1.1f));
+        NoErrors();
+    }
+
+    [Fact]
+    public void Job17_RandGoodBoy_TurnsDifferentEnemiesGood_AndEachIsUncountedOnce()
+    {
+        Random.InitState(7);
+        var good = Host.MakePrefab("Good", go => go.Sprite("Good"));
+        for (int i = 0; i < 4; i++)
+        {
+            var boy = Scenes.Place(Scenes.Prefabs.Enemy, GM.gM.level.transform, -4.5f + i, 2.5f).AddComponent<RandGoodBoy>().With("good", good);
+            boy.n_ofGoods = 3;
+        }
+        GM.gM.CreateNewLevelCopy();
+        for (int run = 0; run < 3; run++)
+        {
+            Host.Click(At("PlayButton"));     // the level is built anew from its copy
+            Host.RunSeconds(0.5f);
+            var goods = GM.gM.level.transform.Cast<Transform>().Where(t => t.name.StartsWith("Good")).Select(t => (Vector2)t.position);
+            Assert.Equal(3, goods.Distinct().Count());
+            Assert.Equal(1, WinOnKill.n_ofEnemies);
+            Host.Click(At("StopButton"));
+        }
         NoErrors();
     }
 }

@@ -28,7 +28,9 @@ public class Job1To4And12Tests : Play
         Load(Scenes.MainMenu);
         Host.Click(At("Play"));
         Assert.Equal(Scenes.Map, Application.loadedLevel);
-        Load(Scenes.MainMenu);
+        Host.RunSeconds(1);
+        Host.Click(At("Menu"));
+        Assert.Equal(Scenes.MainMenu, Application.loadedLevel);
         Host.Click(At("Credits"));
         Assert.Equal(Scenes.Credits, Application.loadedLevel);
         Host.Click(At("Back"));

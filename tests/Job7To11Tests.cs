@@ -83,6 +83,14 @@ public class Job7To11Tests : Play
         Place("GlobalRotatorNode", 5, 3);
         Place("MoveNode", 5, 2);
         var move = NodeEditor.mainNodeEditor.nodes.OfType<MoveNode>().Single();
+        Host.Click(At("PauseButton"));    // before Play the plate is closed: no pause, no steps
+        for (int i = 0; i < 2; i++)
+        {
+            Host.Click(At("StepButton"));
+            Host.RunSeconds(1.5f);
+        }
+        Assert.Equal(0, move.rotator.eulerAngles.z);
+        Assert.False(GM.gM.pouse);
         Host.Click(At("PlayButton"));
         Host.Click(At("PauseButton"));
         Host.RunSeconds(3);
