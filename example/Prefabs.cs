@@ -64,11 +64,11 @@ public class Prefabs
             node.With("vFX", TrueFX).With("xFX", FalseFX);
             var ui = Obj("UI", go.transform, Vector3.back * 0.2f);
             node.With("UI", ui);
-            var captionGo = Obj("Caption", ui.transform, new Vector3(0, 0.7f));
+            var captionGo = Obj("Caption", ui.transform, new Vector3(0, 0.7f, 0.25f));   // behind the nodes, so a node above takes the mouse
             var caption = captionGo.AddComponent<Image>();
             captionGo.Box(0.3f, 0.3f);
             var boop = captionGo.AddComponent<IfImageBoop>();
-            boop.backCircle = Obj("BackCircle", ui.transform, new Vector3(0, 0.7f, 0.01f)).Sprite("BackCircle").transform;
+            boop.backCircle = Obj("BackCircle", ui.transform, new Vector3(0, 0.7f, 0.26f)).Sprite("BackCircle").transform;
             var trigger = captionGo.AddComponent<EventTrigger>();
             foreach (var (type, method) in new[] { (EventTriggerType.PointerEnter, nameof(IfImageBoop.OnEnter)), (EventTriggerType.PointerExit, nameof(IfImageBoop.OnExit)) })
             {

@@ -288,8 +288,9 @@ public static class Scenes
         var plateGo = Obj("ButtonPlate", controls, Vector3.zero);
         var plateSr = plateGo.Sprite("ButtonPlate");
         plateSr.size = new Vector2(1, 1);   // closed until Play opens it
-        var speed = p.Speed = Slider("SpeedSlider", controls, new Vector3(0, 0), 0.5f, 2, 1, null);
-        var speedInOut = speed.gameObject.AddComponent<TimeSpeedSliderInOut>().With("closedX", 0f).With("openX", -1f);
+        var speed = p.Speed = Slider("SpeedSlider", controls, new Vector3(-2, 0), 0.5f, 2, 1, null);
+        var speedInOut = speed.gameObject.AddComponent<TimeSpeedSliderInOut>().With("closedX", -2f).With("openX", -1f);
+        speed.gameObject.SetActive(false);   // closed, as IE_Closed leaves it
         gm.With("timeSlider", speed);
         var plate = plateGo.AddComponent<ButtonPlate>();
         p.Play = Button("PlayButton", controls, new Vector3(0, 4.5f), Call(gm, nameof(GM.StartToRun)), Call(plate, nameof(ButtonPlate.Open)));

@@ -72,6 +72,12 @@ public class Job5And6Tests : Play
         Assert.Null(start.connectedTo);
         Assert.Equal("NotConn", Indicator(start, true));
         Assert.Equal("NodeBackOff", Sprite(move.nodeBack));
+
+        Take("SelectIfNode", new Vector2(6, 1));      // the If's caption lies in the cell above
+        Take("SelectMoveNode", new Vector2(6, 2));
+        Host.Drag(new Vector2(6, 1.65f), new Vector2(7, 2));
+        Host.RunSeconds(1);
+        Assert.Contains(Editor.nodes.OfType<MoveNode>(), m => (Vector2)m.transform.localPosition == new Vector2(2, 2));
         NoErrors();
     }
 

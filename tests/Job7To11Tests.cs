@@ -80,6 +80,8 @@ public class Job7To11Tests : Play
     public void PauseStepAndStop_ControlTheRun()
     {
         Load(Scenes.Den);
+        var slider = Scenes.Current.Speed.transform;
+        Assert.False(slider.gameObject.activeSelf);
         Place("GlobalRotatorNode", 5, 3);
         Place("MoveNode", 5, 2);
         var move = NodeEditor.mainNodeEditor.nodes.OfType<MoveNode>().Single();
@@ -93,6 +95,8 @@ public class Job7To11Tests : Play
         Assert.False(GM.gM.pouse);
         Host.Click(At("PlayButton"));
         Host.Click(At("PauseButton"));
+        bool slid = false;                // the slider slides out to -1, not snaps
+        Assert.True(Host.RunUntil(() => (slid |= slider.localPosition.x is > -2 and < -1) && slider.localPosition.x == -1, 2));
         Host.RunSeconds(3);
         Assert.Equal(0, move.rotator.eulerAngles.z);
         Host.Click(At("StepButton"));     // the global rotator turns the move node up
