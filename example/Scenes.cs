@@ -230,7 +230,7 @@ public static class Scenes
         Obj("Cursor", null, Vector3.zero).AddComponent<Cursor>();
         Camera(new Vector3(0, 0, -10)).gameObject.AddComponent<ScreenShaker>();
 
-        var bg = Obj("BG", null, Vector3.zero);
+        var bg = Obj("BG", null, Vector3.zero, NodeEditorLayer);   // GM junks a node released over it
         bg.Box(1000, 1000);
         bg.AddComponent<CamController>();
         gm.BG = bg.transform;

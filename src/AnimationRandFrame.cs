@@ -10,7 +10,7 @@ public class AnimationRandFrame : MonoBehaviour
         // the same animation don't run in sync.
         float rand =  Random.Range(0,anim.GetCurrentAnimatorStateInfo(0).length);
 
-        anim.Play(anim.GetCurrentAnimatorStateInfo(0).fullPathHash , 0 , rand);
+        anim.Play(anim.GetCurrentAnimatorStateInfo(0).fullPathHash , 0 , rand / anim.GetCurrentAnimatorStateInfo(0).length);
 
         anim.speed = Random.Range(0.9f, 1.1f);
     }

@@ -52,6 +52,7 @@ public class ButtonPlate : MonoBehaviour
         }
 
         sr.size = new Vector2(sr.size.x, openHeight);
+        buttonMask.localPosition = new Vector3(buttonMask.localPosition.x, 6 - sr.size.y);
 
         StartCoroutine(timeSpeedSliderInOut.IE_Open());
 
@@ -86,6 +87,7 @@ public class ButtonPlate : MonoBehaviour
         }
 
         sr.size = new Vector2(sr.size.x, closedHeight);
+        buttonMask.localPosition = new Vector3(buttonMask.localPosition.x, 6 - sr.size.y);
     }
 
 }

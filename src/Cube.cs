@@ -26,6 +26,11 @@ public class Cube : MonoBehaviour
         cubes.Add(this);
     }
 
+    void OnDestroy()
+    {
+        cubes.Remove(this);
+    }
+
     /// <summary>
     /// Returns the smallest-sized Cube among the direct children, or this cube if none has a size
     /// of 100 or less.

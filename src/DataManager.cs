@@ -155,9 +155,7 @@ public class DataManager : MonoBehaviour
                 // set the selcted object and rotation to what it was before.
                 ifNode.objectSelector.GetComponent<Dropdown>().value = int.Parse(sectionsToLoad[2]);
                 ifNode.objectSelector.GetComponent<Dropdown>().onValueChanged.Invoke(int.Parse(sectionsToLoad[2]));
-                // Rotation is parsed with the current culture here, unlike the positions, so a ','
-                // decimal culture can misread '.' angles.
-                ifNode.rotator.rotation = Quaternion.Euler(0, 0, float.Parse(sectionsToLoad[3]));
+                ifNode.rotator.rotation = Quaternion.Euler(0, 0, float.Parse(sectionsToLoad[3], NumberStyles.Any, ci));
                 // defRot holds the saved rotation as the node's default so later resets go back to
                 // it.
                 ifNode.defRot = ifNode.rotator.rotation;
@@ -203,7 +201,7 @@ public class DataManager : MonoBehaviour
 
                 // The saved value is the z angle of defRot, so the loaded node starts at its
                 // default rotation.
-                rotatorNode.rotator.rotation = Quaternion.Euler(0, 0, float.Parse(sectionsToLoad[2]));
+                rotatorNode.rotator.rotation = Quaternion.Euler(0, 0, float.Parse(sectionsToLoad[2], NumberStyles.Any, ci));
                 rotatorNode.defRot = rotatorNode.rotator.rotation;
             }
             else if (StringToNode(sectionsToLoad[0]).GetComponent<Node>() is FlipperNode)

@@ -137,7 +137,7 @@ public class GM : MonoBehaviour
 
         // Remembers the level so the player can come back to it later.
         PlayerPrefs.SetInt("LastLevel", Application.loadedLevel);
-        StartCoroutine(DoTurns());
+        turns = StartCoroutine(DoTurns());
         // Watchdog that restarts DoTurns if it stops clearing err.
         StartCoroutine(TurnsErrRestarter());
 
@@ -377,7 +377,7 @@ public class GM : MonoBehaviour
 
         // Releasing a held node over the background turns it into junk.
         if (NodeEditor.mainNodeEditor.selectedNodeObject != null && Input.GetMouseButtonUp(0))
-            if (Physics2D.Raycast(Cursor.cursor.transform.position, Vector2.zero, NodeEditorLayer).collider.transform.name == "BG")
+            if (Physics2D.Raycast(Cursor.cursor.transform.position, Vector2.zero, Mathf.Infinity, NodeEditorLayer).collider?.transform.name == "BG")
             {
                 JunkNode(NodeEditor.mainNodeEditor.selectedNodeObject.GetComponent<Node>());
             }
@@ -573,6 +573,7 @@ public class GM : MonoBehaviour
     }
 
     bool err;
+    Coroutine turns;
     IEnumerator TurnsErrRestarter()
     {
         while (true)
@@ -584,9 +585,10 @@ public class GM : MonoBehaviour
             if (err)
             {
                 Debug.LogError("TurnsErr | restarting DoTurns()");
-                // Starts another DoTurns without stopping the old one, so a loop that was only
-                // waiting longer than 5 s ends up running twice.
-                StartCoroutine(DoTurns());
+                // The old loop is stopped first, so a loop that was only waiting longer than 5 s
+                // does not end up running twice.
+                StopCoroutine(turns);
+                turns = StartCoroutine(DoTurns());
             }
         }
     }

@@ -180,6 +180,7 @@ public class IfNode : RotatorNode, I3WayNode
         // Recomputed on rotation, on run start and on a new selection, so only the faced side
         // holds the id.
         OnRot += UpdateCheckId;
+        GM.gM.onStart -= UpdateCheckId;
         GM.gM.onStart += UpdateCheckId;
         objectSelector.OnSelect += UpdateCheckId;
         
@@ -188,24 +189,24 @@ public class IfNode : RotatorNode, I3WayNode
 
     void UpdateCheckId()
     {
-        // Exact comparisons on eulerAngles.z; a rotation off by a rounding error leaves every side
-        // empty and IsTrue true.
-        if (rotator.eulerAngles.z == 0)
+        // Rounded to whole degrees, so a rotation off by a rounding error still faces its side.
+        float z = Mathf.Round(rotator.eulerAngles.z) % 360;
+        if (z == 0)
             rightCheckId = objectSelector.selectedId;
         else
             rightCheckId = "";
         
-        if (rotator.eulerAngles.z == 270)
+        if (z == 270)
             downCheckId = objectSelector.selectedId;
         else
             downCheckId = "";
         
-        if (rotator.eulerAngles.z == 180)
+        if (z == 180)
             leftCheckId = objectSelector.selectedId;
         else
             leftCheckId = "";
         
-        if (rotator.eulerAngles.z == 90)
+        if (z == 90)
             upCheckId = objectSelector.selectedId;
         else
             upCheckId = "";

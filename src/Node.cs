@@ -453,6 +453,7 @@ public class Node : MonoBehaviour
         {
             nodeEditor.nodes.Remove(this);
         }
+        NodeEditor.mainNodeEditor.OnUpdateConnsEnd -= CheckIfIsNotConn;
 
       
 

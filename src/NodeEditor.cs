@@ -255,7 +255,7 @@ public class NodeEditor : MonoBehaviour
                 return;
             // A loop tile with len set is tested one cell lower. Releasing anywhere off the editor
             // collider junks the dragged tile.
-            var hits = Physics2D.RaycastAll(selectedNodeObject.transform.position + (selectedNodeObject.GetComponent<LoopNode>() != null && selectedNodeObject.GetComponent<LoopNode>().len != null ? Vector3.down : Vector3.zero), Vector2.zero, (int)GM.gM.NodeEditorLayer);
+            var hits = Physics2D.RaycastAll(selectedNodeObject.transform.position + (selectedNodeObject.GetComponent<LoopNode>() != null && selectedNodeObject.GetComponent<LoopNode>().len != null ? Vector3.down : Vector3.zero), Vector2.zero, Mathf.Infinity, GM.gM.NodeEditorLayer);
             bool droped = false;
             foreach(var hit in hits)
             {
@@ -323,7 +323,7 @@ public class NodeEditor : MonoBehaviour
             yield return new WaitForSeconds(0.02f);
         }
         transform.position = new Vector3(x, transform.position.y, 0);
-        isShowing = !isShowing;
+        isShowing = x == showX;
     }
 
 }

@@ -60,13 +60,14 @@ public class NodePalletExtender : MonoBehaviour
     }
 
     /// <summary>
-    /// A new move is dropped while one is running, so a close asked for mid-open can be lost. This
+    /// A move asked for while one is running turns the running one toward the new target. This
     /// moves the parent, not this object.
     /// </summary>
     IEnumerator LerpToLocalPos(Vector3 tar)
     {
         if (isLerping)
         {
+            target = tar;
             yield break;
         }
 

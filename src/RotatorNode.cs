@@ -36,6 +36,7 @@ public class RotatorNode : Node
         {
             all.Add(this);
         }
+        GM.gM.OnStop -= OnStop;
         GM.gM.OnStop += OnStop;
     }
     void OnStop()

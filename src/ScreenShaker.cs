@@ -29,8 +29,10 @@ public class ScreenShaker : MonoBehaviour
         {
             transform.localPosition = pos + (Vector3)Random.insideUnitCircle * sPow * 2;
             // Power falls by fixedDeltaTime times time per step; a larger time ends the shake
-            // sooner. The position is never reset to pos.
+            // sooner, and the position goes back to pos when it ends.
             sPow -= Time.fixedDeltaTime * sTime;
+            if (sPow <= 0)
+                transform.localPosition = pos;
         }
     }
 }

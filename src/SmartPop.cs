@@ -20,7 +20,8 @@ public class SmartPop : MonoBehaviour
     public bool disableColliderOnPop;
     void Awake()
     {
-        // With no toPop, size is captured once here. With toPop it is re-read at each pop.
+        // With no toPop, size is captured once here. With toPop it is re-read at each pop that
+        // starts while none runs.
         if (toPop == null)
         {
 
@@ -46,11 +47,13 @@ public class SmartPop : MonoBehaviour
 
     IEnumerator Pop()
     {
+        // A pop started while another runs keeps its rest size, not the enlarged scale.
+        bool wasPoping = isPoping;
         isPoping = true;
 
         Transform poptar = toPop == null ? transform : toPop;
 
-        if (toPop != null)
+        if (toPop != null && !wasPoping)
         {
             startSize = toPop.localScale.x;
         }

@@ -26,7 +26,7 @@ public class SpriteButton : MonoBehaviour
 
         if (boop)
         {
-            transform.localScale = Vector3.one;
+            (gra == null ? transform : gra).localScale = Vector3.one;
         }
 
         if (makeSoundOnPress)

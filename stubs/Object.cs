@@ -140,6 +140,7 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopAllCoroutines() => Engine.StopCoroutines(c => c.owner == this);
+        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(c => c == routine);
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Engine.time + time));
         public static void print(object message) => Debug.Log(message);
     }

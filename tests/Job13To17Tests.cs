@@ -213,8 +213,8 @@ public class Job13To17Tests : Play
         Assert.Equal(1, Named("BackCircle").transform.localScale.x, 3);
 
         var starts = animators.Select(a => a.GetCurrentAnimatorStateInfo(0).normalizedTime).ToList();
-        Assert.All(starts, t => Assert.InRange(t, 0, 2));
-        Assert.Contains(starts, t => t > 1);
+        Assert.All(starts, t => Assert.InRange(t, 0, 1));   // normalized: the 2 s clip is 0..1
+        Assert.Contains(starts, t => t > 0.5);
         Assert.True(starts.Distinct().Count() > 1);
         Assert.All(animators, a => Assert.InRange(a.speed, 0.9f, 1.1f));
         NoErrors();
