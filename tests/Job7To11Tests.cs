@@ -122,6 +122,19 @@ public class Job7To11Tests : Play
     }
 
     [Fact]
+    public void ASlowTurnRestartedByTheWatchdog_IsNotTakenTwice()
+    {
+        Load(Scenes.Den);
+        for (int y = 3; y >= -3; y--) Put<GlobalRotatorNode>(P.GlobalRotator, 5, y);
+        Host.RunSeconds(1);
+        Host.Click(At("PlayButton"));
+        Scenes.Current.Speed.minValue = 0.4f;   // a slider that goes lower: turns 10 s apart, past the 5 s watchdog
+        Scenes.Current.Speed.value = 0.4f;
+        Host.RunSeconds(25);
+        Assert.InRange(GM.stepsFromLastPlay, 2, 3);
+    }
+
+    [Fact]
     public void WalkingIntoAnEnemy_HurtsAndStops()
     {
         Level(l => Add(l, P.Enemy, -5.5f, -0.5f));
@@ -297,22 +310,26 @@ public class Job7To11Tests : Play
         Host.RunSeconds(0.5f);
         Level(l =>
         {
+            Add(l, P.Cube, -8.5f, 2.5f).GetComponent<Cube>().size = 1;   // deleted below
             Add(l, P.Cube, -5.5f, -0.5f).GetComponent<Cube>().size = 2;
             Add(l, P.Cube, -6.5f, 0.5f).GetComponent<Cube>().size = 1;
             Add(l, P.Wall, -6.5f, -1.5f);
         });
+        UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectsOfType<Cube>().Single(c => c.transform.position.x == -8.5f).gameObject);
         var pickup = Put<PickupNode>(P.Pickup, 5, 3);
         Host.RunSeconds(1);
-        void Run(float angle)
+        void Run(float angle, float seconds = 0.3f)
         {
             Turn(pickup, angle);
             pickup.Run();
-            Host.RunSeconds(0.3f);
+            Host.RunSeconds(seconds);
         }
         Run(0);
         var big = Player.pickedup;
         Assert.Equal(2, big.GetComponent<Cube>().size);
-        Run(270);   // onto the wall
+        Run(270, 0.1f);   // onto the wall, twice at a fast pace: the second pop starts mid-pop
+        Run(270);
+        Assert.Equal(1, big.localScale.x);
         Run(90);    // onto the smaller cube
         Assert.Same(big, Player.pickedup);
         Run(180);
@@ -344,6 +361,26 @@ public class Job7To11Tests : Play
         Drop("Wall", false, 1);
         Drop("Sock", true, 1);
         Drop("Sock", true, 2);
+    }
+
+    [Fact]
+    public void AGiversItemDroppedIntoABasket_IsGivenAgain()
+    {
+        Level(l =>
+        {
+            Add(l, P.Basket, -6.5f, 0.5f);
+            var given = Add(l, P.Item, -5.5f, -0.5f);
+            Parts.Obj("Giver", l, given.transform.position).AddComponent<ObjGivingBasket>().With("prefab", P.Item).With("obj", given);
+        });
+        var pickup = Put<PickupNode>(P.Pickup, 5, 3);
+        Host.RunSeconds(1);
+        pickup.Run();
+        Host.RunSeconds(0.3f);
+        Turn(pickup, 90);
+        pickup.Run();
+        Host.RunSeconds(0.3f);
+        Assert.True(GM.gM.won);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<IfAble>(), a => (Vector2)a.transform.position == new Vector2(-5.5f, -0.5f));
     }
 
     [Fact]
