@@ -5,12 +5,12 @@ using UnityEngine.UI;
 using Xunit;
 using static Parts;
 
-/// <summary>Jobs 13 to 17 in a level of their own: a dialogue, the edit mode with its palette, two sorted props.</summary>
-public class Job13To17Tests : Play
+/// <summary>A dialogue, the edit mode with its palette, the background pan, sound and effects, in a level of their own.</summary>
+public class DialogueEditModeCameraSoundAndEffectsTests : Play
 {
     const int Level = 5;
 
-    public Job13To17Tests()
+    public DialogueEditModeCameraSoundAndEffectsTests()
     {
         Host.RegisterScene(Level, "EditLevel", () =>
         {
@@ -53,7 +53,7 @@ public class Job13To17Tests : Play
     }
 
     [Fact]
-    public void Job13_Dialogue_TypesEachStageAndHidesThePreviousOne()
+    public void Dialogue_TypesEachStageAndHidesThePreviousOne()
     {
         var text = Named("Text").GetComponent<TextMeshProUGUI>();
         var cat = Named("ShowCat");
@@ -76,7 +76,7 @@ public class Job13To17Tests : Play
     }
 
     [Fact]
-    public void Job14_EditMode_DropsAndStampsPalletItemsThatOutliveARestart()
+    public void EditMode_DropsAndStampsPalletItemsThatOutliveARestart()
     {
         var toggle = Named("EditMode").GetComponent<Toggle>();
         toggle.isOn = true;
@@ -128,7 +128,7 @@ public class Job13To17Tests : Play
     }
 
     [Fact]
-    public void Job15_DraggingTheBackground_PansTheLevelAndThePlayersAndPausesPlay()
+    public void DraggingTheBackground_PansTheLevelAndThePlayersAndPausesPlay()
     {
         Host.Click(At("PlayButton"));
         Vector2 player = At("Player");
@@ -150,7 +150,7 @@ public class Job13To17Tests : Play
     }
 
     [Fact]
-    public void Job16_Sound_PlaysANamedClipOnceAndRemovesItsSource()
+    public void Sound_PlaysANamedClipOnceAndRemovesItsSource()
     {
         Host.Click(At("PlayButton"));
         Assert.Contains("Play", AudioSource.Played);
@@ -164,7 +164,7 @@ public class Job13To17Tests : Play
     }
 
     [Fact]
-    public void Job17_Effects_PopFadeAndSortByHeight()
+    public void Effects_PopFadeAndSortByHeight()
     {
         var entry = Named("SelectMoveNode").transform;
         Host.SetMouseWorld(entry.position);
@@ -189,7 +189,7 @@ public class Job13To17Tests : Play
     }
 
     [Fact]
-    public void Job17_TheIfImageGrowsWhileHovered_AndAnimationsStartApart()
+    public void TheIfImageGrowsWhileHovered_AndAnimationsStartApart()
     {
         Random.InitState(7);
         var ifNode = Object.Instantiate(Scenes.Prefabs.If, new Vector3(5, 2, -0.1f), Quaternion.identity);
@@ -221,7 +221,7 @@ public class Job13To17Tests : Play
     }
 
     [Fact]
-    public void Job17_RandGoodBoy_TurnsDifferentEnemiesGood_AndEachIsUncountedOnce()
+    public void RandGoodBoy_TurnsDifferentEnemiesGood_AndEachIsUncountedOnce()
     {
         Random.InitState(7);
         var good = Host.MakePrefab("Good", go => go.Sprite("Good"));

@@ -6,8 +6,8 @@ using UnityEngine.Analytics;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 7 to 11: running a program, the run controls, winning and losing, the step challenge, saved solutions.</summary>
-public class Job7To11Tests : Play
+/// <summary>Running a program, the run controls, winning and losing, the step challenge, saved solutions.</summary>
+public class RunningWinningAndSavingTests : Play
 {
     static Prefabs P => Scenes.Prefabs;
     static Brain Player => Scenes.Current.Brain;

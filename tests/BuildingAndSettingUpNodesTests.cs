@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 5 (building a program) and 6 (setting nodes up), and the editor rules they rest on.</summary>
-public class Job5And6Tests : Play
+/// <summary>Building a program and setting nodes up, and the editor rules they rest on.</summary>
+public class BuildingAndSettingUpNodesTests : Play
 {
     static NodeEditor Editor => NodeEditor.mainNodeEditor;
     static SelectNode Entry(string name) => Named(name).GetComponent<SelectNode>();
@@ -40,7 +40,7 @@ public class Job5And6Tests : Play
     }
 
     [Fact]
-    public void Job5_NodesDragFromThePalletLinkToTheStartAndJunkOffTheEditor()
+    public void NodesDragFromThePalletLinkToTheStartAndJunkOffTheEditor()
     {
         Load(Scenes.Meadow);
         var start = Scenes.Current.Brain.StartNode;
@@ -82,7 +82,7 @@ public class Job5And6Tests : Play
     }
 
     [Fact]
-    public void Job6_RotationIsRestoredOnStop_LoopPlacesEndThenHead_IfListsTheLevelsIds()
+    public void RotationIsRestoredOnStop_LoopPlacesEndThenHead_IfListsTheLevelsIds()
     {
         Load(Scenes.Meadow);
         Take("SelectMoveNode", new Vector2(5, 3));

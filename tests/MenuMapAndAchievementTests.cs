@@ -6,8 +6,8 @@ using UnityEngine.UI;
 using Xunit;
 using static Parts;
 
-/// <summary>Jobs 1 (main menu), 2 (settings), 3 (level map), 4 (map boxes and the maze) and 12 (achievements).</summary>
-public class Job1To4And12Tests : Play
+/// <summary>The main menu, the settings, the level map, the map boxes with the maze, and the achievements.</summary>
+public class MenuMapAndAchievementTests : Play
 {
     static T Get<T>(string name) where T : Component => Named(name).GetComponent<T>();
 
@@ -23,7 +23,7 @@ public class Job1To4And12Tests : Play
     }
 
     [Fact]
-    public void Job1_MainMenu_ButtonsLoadTheMapAndTheCredits_GoBack_ClearProgress_Quit_OpenTheLink()
+    public void MainMenu_ButtonsLoadTheMapAndTheCredits_GoBack_ClearProgress_Quit_OpenTheLink()
     {
         Load(Scenes.MainMenu);
         Host.Click(At("Play"));
@@ -46,7 +46,7 @@ public class Job1To4And12Tests : Play
     }
 
     [Fact]
-    public void Job2_Settings_ResolutionIsSetOnRelease_VolumeSnapsTo1_ValuesComeBackInTheNextScene()
+    public void Settings_ResolutionIsSetOnRelease_VolumeSnapsTo1_ValuesComeBackInTheNextScene()
     {
         Load(Scenes.MainMenu);
         Host.Press(0);
@@ -75,7 +75,7 @@ public class Job1To4And12Tests : Play
     }
 
     [Fact]
-    public void Job3_Map_AFinishedMarkerShowsFinishedAndUnlocksTheNext_ALockedOneDoesNotLoad_HoverNamesAndClickLoads()
+    public void Map_AFinishedMarkerShowsFinishedAndUnlocksTheNext_ALockedOneDoesNotLoad_HoverNamesAndClickLoads()
     {
         LevelManager.SetLevelState(Scenes.Meadow, 2);
         Load(Scenes.Map);
@@ -96,7 +96,7 @@ public class Job1To4And12Tests : Play
     }
 
     [Fact]
-    public void Job4_MapBox_OpensAfterItsLevel_UnlocksItsMarker_AndStaysOpen()
+    public void MapBox_OpensAfterItsLevel_UnlocksItsMarker_AndStaysOpen()
     {
         Load(Scenes.Map);
         Host.Click(At("MapBox"));
@@ -116,7 +116,7 @@ public class Job1To4And12Tests : Play
     }
 
     [Fact]
-    public void Job4And12_Maze_WithFourBoxesOpenTheKeyReachingItsLockUnlocksTheMaze_AndKnotMaster()
+    public void Maze_WithFourBoxesOpenTheKeyReachingItsLockUnlocksTheMaze_AndKnotMaster()
     {
         const int maze = 9;
         for (int id = 5; id < 9; id++)
@@ -164,7 +164,7 @@ public class Job1To4And12Tests : Play
     }
 
     [Fact]
-    public void Job12_Achievements_ReachSteamOnAWin_OnDestroy_AndForADoneChallenge()
+    public void Achievements_ReachSteamOnAWin_OnDestroy_AndForADoneChallenge()
     {
         Host.RegisterScene(Scenes.Meadow, "Meadow", () =>
         {
