@@ -79,21 +79,21 @@ public class AudioManager : MonoBehaviour
     {
         // Builds a one-off source at the camera. Only the clone is kept and destroyed 0.2 s after
         // the clip ends. The template is destroyed right away.
-        GameObject AudioClipPlayer = new GameObject();
+        GameObject audioClipPlayer = new GameObject();
 
-        AudioClipPlayer.transform.position = Camera.main.transform.position;
+        audioClipPlayer.transform.position = Camera.main.transform.position;
 
-        AudioSource aClip = AudioClipPlayer.AddComponent<AudioSource>();
+        AudioSource audioSource = audioClipPlayer.AddComponent<AudioSource>();
 
 
-        aClip.clip = clip;
-        aClip.volume = vol;
+        audioSource.clip = clip;
+        audioSource.volume = vol;
         // For example, pitch 1 with randomness 0.05 gives a pitch between 0.95 and 1.05.
-        aClip.pitch = pitch + UnityEngine.Random.Range(-pitchRandomnes,pitchRandomnes);
+        audioSource.pitch = pitch + UnityEngine.Random.Range(-pitchRandomnes,pitchRandomnes);
 
-        Destroy(Instantiate(AudioClipPlayer), clip.length+0.2f);// This can be stored, but this method requires zero external management. 
+        Destroy(Instantiate(audioClipPlayer), clip.length+0.2f);// This can be stored, but this method requires zero external management. 
 
-        Destroy(AudioClipPlayer);
+        Destroy(audioClipPlayer);
 
     }
 

@@ -6,7 +6,7 @@ public class CamController : MonoBehaviour
     [SerializeField] Vec2 ms;
     [SerializeField] Vec2 ps;
     [SerializeField] Vec2 t;
-    Vec2[] players;
+    Vec2[] playersStartPos;
 
     bool pause;
     public static bool IsMouse;
@@ -15,10 +15,10 @@ public class CamController : MonoBehaviour
     /// <summary>
     /// Screen pixels per world unit used for dragging. Integer division, so 1080 gives 108.
     /// </summary>
-    float scr = Screen.height / 10;
+    float pixelsPerUnit = Screen.height / 10;
     void Start()
     {
-        scr = Screen.height / 10;
+        pixelsPerUnit = Screen.height / 10;
         // Multiplying back by -100 moves the camera forward 100 units in z, and Update keeps z at
         // 100 or more.
         transform.position += Vector3.back * -100;
@@ -30,10 +30,10 @@ public class CamController : MonoBehaviour
         ms = Input.mousePosition;
         ps = transform.position;
 
-        players = new Vec2[GM.gM.players.Count];
+        playersStartPos = new Vec2[GM.gM.players.Count];
         for (int i = 0; i < GM.gM.players.Count; i++)
         {
-            players[i] = GM.gM.players[i].transform.position;
+            playersStartPos[i] = GM.gM.players[i].transform.position;
         }
 
 
@@ -74,12 +74,12 @@ public class CamController : MonoBehaviour
             {
                 // The camera and all players move by the same mouse offset, so the players keep
                 // the same places on screen.
-                transform.position = (Vector3)(ps + ((Vec2)Input.mousePosition - ms) / scr) + Vector3.back * -100;
+                transform.position = (Vector3)(ps + ((Vec2)Input.mousePosition - ms) / pixelsPerUnit) + Vector3.back * -100;
 
 
                 for (int i = 0; i < GM.gM.players.Count; i++)
                 {
-                    GM.gM.players[i].transform.position = players[i] + ((Vec2)Input.mousePosition - ms) / scr;
+                    GM.gM.players[i].transform.position = playersStartPos[i] + ((Vec2)Input.mousePosition - ms) / pixelsPerUnit;
                 }
 
             }
@@ -91,7 +91,7 @@ public class CamController : MonoBehaviour
                 // doesn't jump when the lock is released.
                 for (int i = 0; i < GM.gM.players.Count; i++)
                 {
-                    players[i] = GM.gM.players[i].transform.position;
+                    playersStartPos[i] = GM.gM.players[i].transform.position;
 
                 }
 

@@ -31,11 +31,11 @@ public class CollectionButtonAnim : MonoBehaviour
             // Updates about 16 times a second instead of every frame.
             yield return new WaitForSeconds(0.06f);
             // The world position feeds into the phase, so neighbouring buttons move as a wave.
-            float cos = Mathf.Sin(randOffset + Time.timeSinceLevelLoad * floatSpeed+(transform.position.x+transform.position.y)*wavePosSpeed) * floatDis;
-            transform.localPosition = startLocalPos + Vector3.up * cos;
+            float rise = Mathf.Sin(randOffset + Time.timeSinceLevelLoad * floatSpeed+(transform.position.x+transform.position.y)*wavePosSpeed) * floatDis;
+            transform.localPosition = startLocalPos + Vector3.up * rise;
             // The shadow shrinks as the object rises; with the defaults it runs from 0.5 to 1.1
             // scale.
-            shadow.transform.localScale = (Vector3.one * shadowSize) - (Vector3.one * cos * shadowScale);
+            shadow.transform.localScale = (Vector3.one * shadowSize) - (Vector3.one * rise * shadowScale);
             transform.rotation = Quaternion.Euler(0,0,randOffsetRot + 0.2f * Mathf.Sin(Time.timeSinceLevelLoad*1.3f+(transform.position.x + transform.position.y) * wavePosSpeed));
         }
     }

@@ -22,7 +22,7 @@ public class Cube : MonoBehaviour
             topCube = this;
         }
         // Runs after every cube's Start so the static largest and smallest bounds are settled.
-        Invoke("LaseStart", 0.1f);
+        Invoke("LateStart", 0.1f);
         cubes.Add(this);
     }
 
@@ -90,9 +90,9 @@ public class Cube : MonoBehaviour
         IttrUp(this, this);
     }
 
-    void IttrUp(Cube last, Cube la)
+    void IttrUp(Cube last, Cube largestCube)
     {
-        if (last.Get1UpCube(last) != null &&last.Get1UpCube(last).transform.IsChildOf(la.transform))
+        if (last.Get1UpCube(last) != null &&last.Get1UpCube(last).transform.IsChildOf(largestCube.transform))
         {
             if (last.Get1UpCube(last).size == smallest)
             {
@@ -100,13 +100,13 @@ public class Cube : MonoBehaviour
             }
             else
             {
-                IttrUp(Get1UpCube(last), la);
+                IttrUp(Get1UpCube(last), largestCube);
             }
             print(last.size);
         }
     }
 
-    void LaseStart()
+    void LateStart()
     {
         if (largest < size)
         {

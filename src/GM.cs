@@ -113,8 +113,8 @@ public class GM : MonoBehaviour
     private void Start()
     {
         // Load data from player prefs.
-        SliderSave[] scripts0 = FindObjectsOfTypeAll(typeof(SliderSave)) as SliderSave[];
-        foreach (SliderSave sliderSave in scripts0)
+        SliderSave[] sliderSaves = FindObjectsOfTypeAll(typeof(SliderSave)) as SliderSave[];
+        foreach (SliderSave sliderSave in sliderSaves)
         {
             if (sliderSave != null)
             {
@@ -122,8 +122,8 @@ public class GM : MonoBehaviour
             }
             
         }
-        ToggleSave[] scripts = FindObjectsOfTypeAll(typeof(ToggleSave)) as ToggleSave[];
-        foreach (ToggleSave toggleSave in scripts)
+        ToggleSave[] toggleSaves = FindObjectsOfTypeAll(typeof(ToggleSave)) as ToggleSave[];
+        foreach (ToggleSave toggleSave in toggleSaves)
         {
             if (toggleSave != null)
             {

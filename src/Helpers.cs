@@ -41,7 +41,7 @@ public static class Helpers
     }
 
     /// <summary>
-    /// Restores full alpha first so text left faded by FadeFoBlank becomes visible again.
+    /// Restores full alpha first so text left faded by FadeToBlank becomes visible again.
     /// </summary>
     public static void SmoothWrite(this TextMeshProUGUI textMesh, string text)
     {
@@ -66,7 +66,7 @@ public static class Helpers
         }
     }
 
-    public static void FadeFoBlank(this TextMeshProUGUI textMesh)
+    public static void FadeToBlank(this TextMeshProUGUI textMesh)
     {
         textMesh.StartCoroutine(FadeOutText(textMesh));
     }

@@ -43,11 +43,11 @@ public class IfNode : RotatorNode, I3WayNode
                 if (upCheckId == "Nothing")
                     return false;
 
-                string index = ifAble.id;
+                string id = ifAble.id;
                 // Strips bracketed text so an id with such a suffix matches its base name.
-                index = RemoveBetweenBrackets(index);
+                id = RemoveBetweenBrackets(id);
                 
-                if (index != upCheckId && upCheckId != "Anything")
+                if (id != upCheckId && upCheckId != "Anything")
                     return false;
             }
             else
@@ -68,10 +68,10 @@ public class IfNode : RotatorNode, I3WayNode
                 if (rightCheckId == "Nothing")
                     return false;
                 
-                string index = hit.collider.GetComponent<IfAble>().id;
-                index = RemoveBetweenBrackets(index);
+                string id = hit.collider.GetComponent<IfAble>().id;
+                id = RemoveBetweenBrackets(id);
                 
-                if (index != rightCheckId && rightCheckId != "Anything")
+                if (id != rightCheckId && rightCheckId != "Anything")
                     return false;
             }
             else
@@ -92,10 +92,10 @@ public class IfNode : RotatorNode, I3WayNode
                 if (downCheckId == "Nothing")
                     return false;
                 
-                string index = hit.collider.GetComponent<IfAble>().id;
-                index = RemoveBetweenBrackets(index);
+                string id = hit.collider.GetComponent<IfAble>().id;
+                id = RemoveBetweenBrackets(id);
                 
-                if (index != downCheckId && downCheckId != "Anything")
+                if (id != downCheckId && downCheckId != "Anything")
                     return false;
             }
             else
@@ -116,10 +116,10 @@ public class IfNode : RotatorNode, I3WayNode
                 if (leftCheckId == "Nothing")
                     return false;
                 
-                string index = hit.collider.GetComponent<IfAble>().id;
-                index = RemoveBetweenBrackets(index);
+                string id = hit.collider.GetComponent<IfAble>().id;
+                id = RemoveBetweenBrackets(id);
                 
-                if (index != leftCheckId && leftCheckId != "Anything")
+                if (id != leftCheckId && leftCheckId != "Anything")
                     return false;
             }
             else

@@ -50,7 +50,7 @@ public class LerpWithRad : MonoBehaviour
 
                 OnKeyUnlock?.Invoke();
 
-                Invoke(nameof(B), 0.7f);
+                Invoke(nameof(HandBackCamera), 0.7f);
                 // Set after the event fires so the unlock runs once per key.
                 keyUnlocked = true;
             }
@@ -66,7 +66,7 @@ public class LerpWithRad : MonoBehaviour
     /// Hands the camera back to CamMove; after 1.5 s it keeps the current view as its target, so it
     /// does not jump back.
     /// </summary>
-    void B()
+    void HandBackCamera()
     {
         if (Time.timeSinceLevelLoad > 1.5f)
             FindObjectOfType<CamMove>().targetPos = Camera.main.transform.position;

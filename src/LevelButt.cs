@@ -176,9 +176,9 @@ public class LevelButt : MonoBehaviour
     /// <summary>
     /// "Assets/Scenes/Bog.unity" gives "Bog"; the path needs an extension.
     /// </summary>
-    static string NameFromIndex(int BuildIndex)
+    static string NameFromIndex(int buildIndex)
     {
-        string path = SceneUtility.GetScenePathByBuildIndex(BuildIndex);
+        string path = SceneUtility.GetScenePathByBuildIndex(buildIndex);
         int slash = path.LastIndexOf('/');
         string name = path.Substring(slash + 1);
         int dot = name.LastIndexOf('.');
@@ -188,7 +188,7 @@ public class LevelButt : MonoBehaviour
     private void OnMouseExit()
     {
         text.StopAllCoroutines();
-        Helpers.FadeFoBlank(text);
+        Helpers.FadeToBlank(text);
     }
 
     IEnumerator DoUnlockAnim()

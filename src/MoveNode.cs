@@ -11,14 +11,14 @@ public class MoveNode : RotatorNode
         Debug.DrawRay(brain.transform.position + rotator.transform.right * 0.6f, rotator.transform.right * 0.1f,
             Color.red, 3);
         
-        bool fin = false;
+        bool blocked = false;
 
-        RaycastHit2D hit2 =
+        RaycastHit2D enemyHit =
             Physics2D.Raycast(brain.transform.position, rotator.transform.right,
                 0.9f, (int) GM.gM.EnemyLayer);
 
         // Walking into an enemy loses after half a second unless its loseOnKill flag is set.
-        if (hit2.collider && !hit2.collider.GetComponent<WinOnKill>().loseOnKill)
+        if (enemyHit.collider && !enemyHit.collider.GetComponent<WinOnKill>().loseOnKill)
         {
             Helpers.RunDelay(GM.gM.Lose, 0.5f);
         }
@@ -28,18 +28,18 @@ public class MoveNode : RotatorNode
             // Walls and cubes block the step; the brain stays put but the node still completes.
             if (hit.collider.gameObject.tag == "Wall" || hit.collider.gameObject.GetComponent<Cube>())
             {
-                fin = true;
+                blocked = true;
             }
         }
 
         if (!brain.isMoveLerpRunning)
         {
-            if(!fin)
+            if(!blocked)
                 StartCoroutine(brain.MoveLerp(brain.transform.position + rotator.transform.right, 0.2f));
         }
         else
         {
-            if(!fin)
+            if(!blocked)
             {
                 // Snaps to the current move target before starting the next step, so fast runs
                 // stay on the grid.

@@ -27,7 +27,7 @@ public class N_S_Button : MonoBehaviour
 
     void Start()
     {
-        StartCoroutine(up());
+        StartCoroutine(FollowSelectedId());
     }
 
     private void OnMouseOver()
@@ -115,7 +115,7 @@ public class N_S_Button : MonoBehaviour
     /// <summary>
     /// Every half second, each set side follows the selector's current id.
     /// </summary>
-    IEnumerator up()
+    IEnumerator FollowSelectedId()
     {
         while(true)
         {

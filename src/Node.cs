@@ -289,11 +289,11 @@ public class Node : MonoBehaviour
 
 
 
-        RaycastHit2D[] hit2 = Physics2D.RaycastAll(transform.position, Vector2.down  , 1, GM.gM.nodesLayar);
+        RaycastHit2D[] hitsBelow = Physics2D.RaycastAll(transform.position, Vector2.down  , 1, GM.gM.nodesLayar);
 
         Debug.DrawRay(transform.position, Vector3.down, Color.magenta, 1);
         
-        foreach (var item in hit2)
+        foreach (var item in hitsBelow)
         {
             // Locked tiles and tiles marked not to move stop the push, but the tile above still
             // moves down.

@@ -42,7 +42,7 @@ public class NodeEditor : MonoBehaviour
     private const int nodeEditorLeft = -3;
     private const int nodeEditorTop = 3;
 
-    float x;
+    float targetX;
 
     /// <summary>
     /// Links each tile to the tile one cell below it, or down-left when that neighbour is a
@@ -256,16 +256,16 @@ public class NodeEditor : MonoBehaviour
             // A loop tile with len set is tested one cell lower. Releasing anywhere off the editor
             // collider junks the dragged tile.
             var hits = Physics2D.RaycastAll(selectedNodeObject.transform.position + (selectedNodeObject.GetComponent<LoopNode>() != null && selectedNodeObject.GetComponent<LoopNode>().len != null ? Vector3.down : Vector3.zero), Vector2.zero, Mathf.Infinity, GM.gM.NodeEditorLayer);
-            bool droped = false;
+            bool dropped = false;
             foreach(var hit in hits)
             {
                 if (selectedNodeObject != null && hit.collider.name == "NodeEditor")
                 {
                     DropNode();
-                    droped = true;
+                    dropped = true;
                 }
             }
-            if (!droped)
+            if (!dropped)
             {
                 GM.gM.JunkNode(selectedNodeObject.GetComponent<Node>());
             }
@@ -316,14 +316,14 @@ public class NodeEditor : MonoBehaviour
     public IEnumerator ShowHide()
     {
         GM.gM.Stop();
-        x = isShowing ? hideX : showX;
-        while (Mathf.Abs(transform.position.x - x) > 0.05f)
+        targetX = isShowing ? hideX : showX;
+        while (Mathf.Abs(transform.position.x - targetX) > 0.05f)
         {
-            transform.position = Vector2.Lerp(transform.position, new Vector2(x, transform.position.y), 0.3f);
+            transform.position = Vector2.Lerp(transform.position, new Vector2(targetX, transform.position.y), 0.3f);
             yield return new WaitForSeconds(0.02f);
         }
-        transform.position = new Vector3(x, transform.position.y, 0);
-        isShowing = x == showX;
+        transform.position = new Vector3(targetX, transform.position.y, 0);
+        isShowing = targetX == showX;
     }
 
 }

@@ -31,16 +31,16 @@ public class RandGoodBoy : MonoBehaviour
             print(randGoods.Count);
             for (int i = 0; i < n_ofGoods; i++)
             {
-                RandGoodBoy rgb = randGoods[UnityEngine.Random.Range(0, randGoods.Count)];
-                randGoods.Remove(rgb);
+                RandGoodBoy chosen = randGoods[UnityEngine.Random.Range(0, randGoods.Count)];
+                randGoods.Remove(chosen);
                 // Only enemies that don't lose on kill count toward n_ofEnemies.
-                if (!rgb.GetComponent<WinOnKill>().loseOnKill)
+                if (!chosen.GetComponent<WinOnKill>().loseOnKill)
                 {
                     WinOnKill.n_ofEnemies--;
                 }
 
-                Instantiate(good, rgb.transform.position, rgb.transform.rotation).transform.SetParent(transform.parent);
-                Destroy(rgb.gameObject);
+                Instantiate(good, chosen.transform.position, chosen.transform.rotation).transform.SetParent(transform.parent);
+                Destroy(chosen.gameObject);
             }
         }
     }

@@ -15,11 +15,11 @@ public class RopeC : MonoBehaviour
     }
     void Start()
     {
-        StartCoroutine(act());
+        StartCoroutine(DropThenRise());
     }
 
 
-    IEnumerator act()
+    IEnumerator DropThenRise()
     {
         yield return new WaitForEndOfFrame();
 

@@ -12,7 +12,7 @@ public class Settings : MonoBehaviour
 
     Vector2 res;
 
-    bool r;
+    bool isWaitingForRelease;
 
     float[] commonResXs = new float[] { 1024, 1280, 1366, 1600, 1920, 2560 };
 
@@ -25,7 +25,7 @@ public class Settings : MonoBehaviour
         res = new Vector2(commonResXs[(int)f], Mathf.Round(commonResXs[(int)f] / (16f / 9f)));
         // Only one watcher runs at a time, and the resolution is applied once the mouse is
         // released, not on every slider step.
-        if (!r)
+        if (!isWaitingForRelease)
             StartCoroutine(UpdateResOnMouseUp());
     }
 
@@ -59,12 +59,12 @@ public class Settings : MonoBehaviour
 
     IEnumerator UpdateResOnMouseUp()
     {
-        r = true;
+        isWaitingForRelease = true;
         while (Input.GetMouseButton(0))
         {
             yield return new WaitForEndOfFrame();
         }
         UpdateRes();
-        r = false;
+        isWaitingForRelease = false;
     }
 }

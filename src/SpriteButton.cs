@@ -61,9 +61,9 @@ public class SpriteButton : MonoBehaviour
         if (!interactable) { return; }
         if (boop)
         {
-            Transform f = gra == null ? transform : gra;
+            Transform graphic = gra == null ? transform : gra;
             // Grows by boopSize from the current scale. Exit sets it back to exactly one.
-            f.localScale *= boopSize;
+            graphic.localScale *= boopSize;
         }
 
     }

@@ -59,7 +59,7 @@ public class StartNode : Node
         }
 
         // Run on GM.gM so StopAllCoroutines below does not cancel it.
-        GM.gM.StartCoroutine(ca());
+        GM.gM.StartCoroutine(UpdateConnectionsAfterDelay());
 
 
         transform.localPosition = new Vector3(Mathf.Clamp(transform.localPosition.x, -2, 2), 4, transform.localPosition.z);
@@ -75,7 +75,7 @@ public class StartNode : Node
 
     }
 
-    IEnumerator ca()
+    IEnumerator UpdateConnectionsAfterDelay()
     {
         // Waits 0.3 s before reporting the change and refreshing connections.
         yield return new WaitForSeconds(0.3f);
