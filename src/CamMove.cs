@@ -41,12 +41,12 @@ public class CamMove : MonoBehaviour
             targetPos += Vector3.right * Time.deltaTime * speed * acc * Mathf.Pow(Input.mousePosition.x / Screen.width, 13);
             // acc grows by one per second held at an edge, so panning speeds up the longer the
             // mouse stays there.
-            acc += Time.deltaTime / 1;
+            acc += Time.deltaTime;
         }
         else if (Input.mousePosition.x < (int)(Screen.width * (1 - perEdge)))
         {
             targetPos += Vector3.left * Time.deltaTime * speed * acc * Mathf.Pow((Screen.width - Input.mousePosition.x) / Screen.width, 13);
-            acc += Time.deltaTime / 1;
+            acc += Time.deltaTime;
         }
         else
         {

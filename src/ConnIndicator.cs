@@ -15,8 +15,6 @@ public class ConnIndicator : MonoBehaviour
     void Start()
     {
         NodeEditor.mainNodeEditor.OnConnectionsUpdated += UpdateSprite; 
-        // Assigns the sprite to itself, so nothing changes.
-        GetComponent<SpriteRenderer>().sprite = GetComponent<SpriteRenderer>().sprite;
     }
 
     private void OnDestroy()

@@ -399,16 +399,14 @@ public class GM : MonoBehaviour
         AudioManager.PlayClip("NodeJunk", 1f, 1f, 0.2f);
 
         // The isJunk check stops a node from being wrapped in junk twice.
-        if (!node.isJunk && node != null)
+        if (!node.isJunk)
         {
 
             GameObject junk_i = Instantiate(junk, node.transform.position, Quaternion.identity);
             node.transform.SetParent(junk_i.transform);
             node.transform.localPosition = Vector3.zero;
-            node.GetComponent<Node>().isJunk = true;
+            node.isJunk = true;
             node.OnJunk();
-
-            node = null;
         }
     }
     [SerializeField]

@@ -30,7 +30,7 @@ public class IfNode : RotatorNode, I3WayNode
         { 
             RaycastHit2D hit =
                 Physics2D.Raycast(brain.transform.position + Vector3.up * 0.9f,
-                    Vector3.up, checkDis, (int) GM.gM.IfAbleLayer);
+                    Vector3.up, checkDis, GM.gM.IfAbleLayer);
 
             if (hit.collider != null)
             {
@@ -61,7 +61,7 @@ public class IfNode : RotatorNode, I3WayNode
         { 
             RaycastHit2D hit =
                 Physics2D.Raycast(brain.transform.position + Vector3.right * 0.9f,
-                    Vector3.right, checkDis, (int) GM.gM.IfAbleLayer);
+                    Vector3.right, checkDis, GM.gM.IfAbleLayer);
 
             if (hit.collider != null)
             {
@@ -85,7 +85,7 @@ public class IfNode : RotatorNode, I3WayNode
         {
             RaycastHit2D hit =
                 Physics2D.Raycast(brain.transform.position + Vector3.down * 0.9f,
-                    Vector3.down, checkDis, (int) GM.gM.IfAbleLayer);
+                    Vector3.down, checkDis, GM.gM.IfAbleLayer);
 
             if (hit.collider != null)
             {
@@ -109,7 +109,7 @@ public class IfNode : RotatorNode, I3WayNode
         {
             RaycastHit2D hit =
                 Physics2D.Raycast(brain.transform.position + Vector3.left * 0.9f,
-                    Vector3.left, checkDis, (int) GM.gM.IfAbleLayer);
+                    Vector3.left, checkDis, GM.gM.IfAbleLayer);
 
             if (hit.collider != null)
             {

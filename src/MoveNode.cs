@@ -6,7 +6,7 @@ public class MoveNode : RotatorNode
     {
         RaycastHit2D hit =
             Physics2D.Raycast(brain.transform.position, rotator.transform.right,
-            0.9f, (int) GM.gM.IfAbleLayer);
+            0.9f, GM.gM.IfAbleLayer);
         
         Debug.DrawRay(brain.transform.position + rotator.transform.right * 0.6f, rotator.transform.right * 0.1f,
             Color.red, 3);
@@ -15,7 +15,7 @@ public class MoveNode : RotatorNode
 
         RaycastHit2D enemyHit =
             Physics2D.Raycast(brain.transform.position, rotator.transform.right,
-                0.9f, (int) GM.gM.EnemyLayer);
+                0.9f, GM.gM.EnemyLayer);
 
         // Walking into an enemy loses after half a second unless its loseOnKill flag is set.
         if (enemyHit.collider && !enemyHit.collider.GetComponent<WinOnKill>().loseOnKill)

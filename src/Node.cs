@@ -132,14 +132,7 @@ public class Node : MonoBehaviour
     {
         if (nodeBack)
         {
-            if(nodeBack.sprite == disactiveBack)
-            {
-                nodeBack.sprite = isConnToStart? activeBack : disactiveBack ;
-            }
-            else
-            {
-                nodeBack.sprite = isConnToStart ? activeBack : disactiveBack;
-            }
+            nodeBack.sprite = isConnToStart ? activeBack : disactiveBack;
         }
     }
 
@@ -170,7 +163,6 @@ public class Node : MonoBehaviour
             {
 
                 OnChange();
-                transform.parent.GetComponent<NodeEditor>();
                 diFX = false;
 
                 // diFX is cleared first, so the connection effect plays again once the tile is
@@ -354,7 +346,6 @@ public class Node : MonoBehaviour
         }
         isMoving = false;
         isMoveOutOfTheWayRunning = false;
-        RaycastHit2D[] c = Physics2D.RaycastAll(transform.position, Vector2.down, 1, GM.gM.nodesLayar);
     }
     /// <summary>
     /// Steps the dragged clone halfway to the cursor's grid cell every 0.02 s, but only into empty
@@ -373,7 +364,7 @@ public class Node : MonoBehaviour
             // rather than to whole world units.
             if (NodeEditor.mainNodeEditor.IsTileEmpty(NodeEditor.RoundVec2(Cursor.cursor.transform.position + (Vector3)mouseDradOffset - (Vector3)NodeEditor.mainNodeEditor.gridOffset) + NodeEditor.mainNodeEditor.gridOffset) || (this is LoopNode && (this as LoopNode).wasAlive))
             {
-                _transform.position = Vector2.Lerp((Vector2)_transform.position, NodeEditor.RoundVec2((Vector2)Cursor.cursor.transform.position + mouseDradOffset - (Vector2)NodeEditor.mainNodeEditor.gridOffset) + (Vector2)NodeEditor.mainNodeEditor.gridOffset, (0.5f));
+                _transform.position = Vector2.Lerp(_transform.position, NodeEditor.RoundVec2((Vector2)Cursor.cursor.transform.position + mouseDradOffset - NodeEditor.mainNodeEditor.gridOffset) + NodeEditor.mainNodeEditor.gridOffset, 0.5f);
 
             }
 
@@ -390,7 +381,7 @@ public class Node : MonoBehaviour
     {
         while (Vector2.Distance(transform.GetChild(0).localPosition, Vector2.zero) > 0.02f)
         {
-            transform.GetChild(0).localPosition = Vector2.Lerp(transform.GetChild(0).localPosition, Vector2.zero, (0.5f));
+            transform.GetChild(0).localPosition = Vector2.Lerp(transform.GetChild(0).localPosition, Vector2.zero, 0.5f);
             yield return new WaitForSeconds(0.02f);
 
         }

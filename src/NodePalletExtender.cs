@@ -32,7 +32,7 @@ public class NodePalletExtender : MonoBehaviour
             yield return new WaitForSeconds(0.1f);
             if (NodeEditor.mainNodeEditor.selectedNodeObject == null)
             {
-                if (Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector3.zero, 1000, (int)NodePalletExtenderLayer).collider != null)
+                if (Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector3.zero, 1000, NodePalletExtenderLayer).collider != null)
                 {
                     if (!isOpen)
                     {

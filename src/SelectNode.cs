@@ -79,7 +79,7 @@ public class SelectNode : MonoBehaviour
 
         }
 
-        transform.localScale = Vector3.one * 1;
+        transform.localScale = Vector3.one;
         GetComponent<SmartPop>().Play();
     }
 
@@ -120,7 +120,7 @@ public class SelectNode : MonoBehaviour
     {
         if (amm > 0 && transform.localScale.x < 0.1f)
         {
-            transform.localScale = Vector3.one * 1;
+            transform.localScale = Vector3.one;
 
             GetComponent<SmartPop>().Play();
 
@@ -129,6 +129,6 @@ public class SelectNode : MonoBehaviour
 
     void OnMouseExit()
     {
-        transform.localScale = Vector3.one * 1;
+        transform.localScale = Vector3.one;
     }
 }

@@ -19,10 +19,6 @@ public class SliderSave : MonoBehaviour
         {
             GetComponent<Slider>().value = PlayerPrefs.GetFloat(saveId);
         }
-        else
-        {
-            GetComponent<Slider>().value = GetComponent<Slider>().value;
-        }
     }
 
     public void OnSliderValueChanged(float f)
