@@ -22,7 +22,7 @@ public static class Program
         Host.Click(At("Play"));
         Host.RunSeconds(1);
 
-        Say("Map (scene " + Application.loadedLevel + "): level 2 is " + (LevelManager.IsLevelUnlocked(2) ? "unlocked" : "locked") + "; clicking its marker");
+        Say("Map (scene " + Application.loadedLevel + "): level 2 is " + (LevelManager.IsLevelUnlocked(Scenes.Meadow) ? "unlocked" : "locked") + "; clicking its marker");
         Host.Click(At("Level2"));
         Host.RunUntil(() => Application.loadedLevel == Scenes.Meadow, 5);
         Host.RunSeconds(1);
@@ -43,7 +43,7 @@ public static class Program
         Say(won ? "Level won" : "Level not won");
         Host.RunUntil(() => Application.loadedLevel == Scenes.Map, 10);
         Host.RunSeconds(1);
-        Say("Back on the map (scene " + Application.loadedLevel + "): level 2 is " + (LevelManager.IsLevelFinished(2) ? "finished" : "not finished"));
+        Say("Back on the map (scene " + Application.loadedLevel + "): level 2 is " + (LevelManager.IsLevelFinished(Scenes.Meadow) ? "finished" : "not finished"));
 
         int errors = Host.Errors.Count();
         Say(errors + " errors in the log");

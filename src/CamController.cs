@@ -1,12 +1,11 @@
 using UnityEngine;
-using Vec2 = UnityEngine.Vector2;
 
 public class CamController : MonoBehaviour
 {
-    [SerializeField] Vec2 ms;
-    [SerializeField] Vec2 ps;
-    [SerializeField] Vec2 t;
-    Vec2[] playersStartPos;
+    [SerializeField] Vector2 ms;
+    [SerializeField] Vector2 ps;
+    [SerializeField] Vector2 t;
+    Vector2[] playersStartPos;
 
     bool pause;
     public static bool IsMouse;
@@ -30,7 +29,7 @@ public class CamController : MonoBehaviour
         ms = Input.mousePosition;
         ps = transform.position;
 
-        playersStartPos = new Vec2[GM.gM.players.Count];
+        playersStartPos = new Vector2[GM.gM.players.Count];
         for (int i = 0; i < GM.gM.players.Count; i++)
         {
             playersStartPos[i] = GM.gM.players[i].transform.position;
@@ -74,12 +73,12 @@ public class CamController : MonoBehaviour
             {
                 // The camera and all players move by the same mouse offset, so the players keep
                 // the same places on screen.
-                transform.position = (Vector3)(ps + ((Vec2)Input.mousePosition - ms) / pixelsPerUnit) + Vector3.back * -100;
+                transform.position = (Vector3)(ps + ((Vector2)Input.mousePosition - ms) / pixelsPerUnit) + Vector3.back * -100;
 
 
                 for (int i = 0; i < GM.gM.players.Count; i++)
                 {
-                    GM.gM.players[i].transform.position = playersStartPos[i] + ((Vec2)Input.mousePosition - ms) / pixelsPerUnit;
+                    GM.gM.players[i].transform.position = playersStartPos[i] + ((Vector2)Input.mousePosition - ms) / pixelsPerUnit;
                 }
 
             }

@@ -18,6 +18,6 @@ public class StartTests : Play
     public void TheExampleSession_WinsLevel2AndReturnsToTheMap()
     {
         Assert.Equal(0, Program.Main());
-        Assert.True(LevelManager.IsLevelFinished(2));
+        Assert.True(LevelManager.IsLevelFinished(Scenes.Meadow));
     }
 }
