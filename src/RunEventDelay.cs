@@ -9,10 +9,10 @@ public class RunEventDelay : MonoBehaviour
     void OnEnable()
     {
         // Fires delay seconds after each enable, so re-enabling schedules another call.
-        Invoke("DoDo", delay);
+        Invoke("RunEvent", delay);
     }
 
-    void DoDo()
+    void RunEvent()
     {
         Do?.Invoke();
     }
